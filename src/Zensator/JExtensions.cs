@@ -570,4 +570,23 @@ namespace Zensator
             return -1;
         }
     }
+
+    public static class TaskExtensions
+    {
+        /// <summary>
+        /// Lets the task run without being awaited; its exception is logged through JLogger
+        /// instead of being lost.
+        /// </summary>
+        public static async void WrapErrors(this System.Threading.Tasks.Task task)
+        {
+            try
+            {
+                await task;
+            }
+            catch (Exception ex)
+            {
+                JLogger.WriteError("{0}", ex);
+            }
+        }
+    }
 }

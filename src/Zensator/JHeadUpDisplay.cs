@@ -2,6 +2,8 @@ using UnityEngine;
 
 namespace Zensator
 {
+    public enum eHudBillboardType { None, AlwaysFace, RotationY }
+
 	/// <summary>
 	/// A label tied to a target transform and placed each frame according to its canvas's HudType.
 	/// </summary>

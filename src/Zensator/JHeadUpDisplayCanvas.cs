@@ -6,6 +6,8 @@ using UnityEngine.UI;
 
 namespace Zensator
 {
+    public enum eHudType { Overlay2D, World3D }
+
     /// <summary>
     /// Holds the HUDs of one HudType and fades them with distance from the camera.
     /// </summary>

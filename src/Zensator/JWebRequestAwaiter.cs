@@ -40,8 +40,46 @@ namespace Zensator
         }
     }
 
+    /// <summary>
+    /// Awaiter for Resources.LoadAsync; the await gives the loaded asset.
+    /// </summary>
+    public class ResourceRequestAwaiter : INotifyCompletion
+    {
+        private ResourceRequest asyncOp;
+        private Action continuation;
+
+        public ResourceRequestAwaiter(ResourceRequest asyncOp)
+        {
+            this.asyncOp = asyncOp;
+            asyncOp.completed += OnRequestCompleted;
+        }
+
+        public bool IsCompleted { get { return asyncOp.isDone; } }
+
+        public UnityEngine.Object GetResult()
+        {
+            return asyncOp.asset;
+        }
+
+        public void OnCompleted(Action continuation)
+        {
+            this.continuation = continuation;
+        }
+
+        private void OnRequestCompleted(AsyncOperation obj)
+        {
+            // Null when the request was already done at the await, which then went on at once.
+            continuation?.Invoke();
+        }
+    }
+
     public static class ExtensionMethods
     {
+        public static ResourceRequestAwaiter GetAwaiter(this ResourceRequest asyncOp)
+        {
+            return new ResourceRequestAwaiter(asyncOp);
+        }
+
         /// <summary>
         /// This extension is what makes `await request.SendWebRequest()` compile.
         /// </summary>

@@ -6,6 +6,13 @@ using UnityEngine;
 
 namespace Zensator.DreamMagicBattle
 {
+    public enum eGameState
+    {
+        Pause,
+        Playing,
+        Result
+    }
+
     /// <summary>
     /// Static state shared by every scene for the current run.
     /// </summary>

@@ -15,6 +15,12 @@ using Object = UnityEngine.Object;
 
 namespace Zensator.DreamMagicBattle
 {
+    public enum eDataInfoType
+    {
+        QuestTable,
+        Max
+    }
+
     /// <summary>
     /// Base row for every table; column 0 holds Key, which is the row's dictionary key in its
     /// table.
