@@ -71,9 +71,10 @@ namespace DreamMagicBattle.Tests
         /// <summary>
         /// Grade, stage and level chosen in the lobby; the level faded in with its help popup and tutorial open.
         /// </summary>
-        public static FmStageGameLevel OpenLevel(int grade = 2, int stage = 1, int level = 1)
+        public static FmStageGameLevel OpenLevel(int grade = 2, int stage = 1, int level = 1, Action inLobby = null)
         {
             Game();
+            inLobby?.Invoke();
             Click($"FmWindow_Lobby.OnClickGeust_GradeSelect {grade}");
             Click($"FmWindow_Lobby.OnClickStage_Select {stage}");
             Click($"FmWindow_Lobby.OnClickLevel_Select {level}");
@@ -84,9 +85,9 @@ namespace DreamMagicBattle.Tests
         /// <summary>
         /// A level in play: help popup and tutorial closed.
         /// </summary>
-        public static FmStageGameLevel PlayLevel(int grade = 2, int stage = 1, int level = 1)
+        public static FmStageGameLevel PlayLevel(int grade = 2, int stage = 1, int level = 1, Action inLobby = null)
         {
-            var gameLevel = OpenLevel(grade, stage, level);
+            var gameLevel = OpenLevel(grade, stage, level, inLobby);
             Click("FmWindow_MainGame.OnClick_CloseHelpPopup");
             Click("FmWindow_MainGame.OnClick_TutorialPopup");
             return gameLevel;
