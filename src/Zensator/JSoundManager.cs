@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Threading.Tasks;
 using UnityEngine;
 
 namespace Zensator
@@ -29,7 +28,7 @@ namespace Zensator
         /// Loads the clip asynchronously, then plays it at the volume after the delay. A name
         /// without a clip is logged and skipped.
         /// </summary>
-        public async Task PlayEffect(string name, float volume, float delay)
+        public async void PlayEffect(string name, float volume, float delay)
         {
             if (string.IsNullOrEmpty(name))
             {

@@ -36,7 +36,8 @@ namespace Zensator
 
         private void OnRequestCompleted(AsyncOperation obj)
         {
-            continuation();
+            // An operation that was already done when awaited resumed at once and left no continuation.
+            continuation?.Invoke();
         }
     }
 
