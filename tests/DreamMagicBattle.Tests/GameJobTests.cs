@@ -278,7 +278,9 @@ namespace DreamMagicBattle.Tests
             Assert.Equal(1, page());
             Assert.True(help.Text_Help[1].gameObject.activeSelf);
             Play.Click("FmWindow_MainGame.OnClickHelp_PreviousPage");
+            Play.Click("FmWindow_MainGame.OnClickHelp_PreviousPage");
             Assert.Equal(0, page());
+            Assert.True(help.Root.activeSelf);
             Play.Click("FmWindow_MainGame.OnClickHelp_NextPage");
             Play.Click("FmWindow_MainGame.OnClickHelp_NextPage");
             Assert.Equal(2, page());
