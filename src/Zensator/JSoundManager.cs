@@ -12,18 +12,6 @@ namespace Zensator
         [SerializeField]
         protected AudioSource _audioSource;
 
-        protected AudioSource AudioSource
-        {
-            get
-            {
-                if (_audioSource == null)
-                {
-                    _audioSource = gameObject.GetOrAddComponent<AudioSource>();
-                }
-                return _audioSource;
-            }
-        }
-
         /// <summary>
         /// Loads the clip asynchronously, then plays it at the volume after the delay. A name
         /// without a clip is logged and skipped.
@@ -86,7 +74,7 @@ namespace Zensator
 
             if (delay <= 0f)
             {
-                AudioSource.PlayOneShot(clip, volume);
+                _audioSource.PlayOneShot(clip, volume);
             }
             else
             {
@@ -97,7 +85,7 @@ namespace Zensator
         private IEnumerator play_delayed(AudioClip clip, float volume, float delay)
         {
             yield return new WaitForSeconds(delay);
-            AudioSource.PlayOneShot(clip, volume);
+            _audioSource.PlayOneShot(clip, volume);
         }
     }
 }

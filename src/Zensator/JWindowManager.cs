@@ -12,18 +12,6 @@ namespace Zensator
         [SerializeField]
         protected CanvasGroup _fadeCanvasGroup;
 
-        protected CanvasGroup FadeCanvasGroup
-        {
-            get
-            {
-                if (_fadeCanvasGroup == null)
-                {
-                    _fadeCanvasGroup = gameObject.GetOrAddComponent<CanvasGroup>();
-                }
-                return _fadeCanvasGroup;
-            }
-        }
-
         /// <summary>
         /// Fades the overlay to opaque, then runs the action.
         /// </summary>
@@ -69,7 +57,7 @@ namespace Zensator
 
         private IEnumerator fade_coroutine(float target_alpha, float seconds, System.Action action)
         {
-            var canvas_group = FadeCanvasGroup;
+            var canvas_group = _fadeCanvasGroup;
             float start_alpha = canvas_group.alpha;
             float elapsed = 0f;
             while (elapsed < seconds)
