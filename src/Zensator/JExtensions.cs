@@ -246,7 +246,7 @@ namespace Zensator
             }
         }
 
-        public static void Reflect(this Vector3 v, Vector3 vecNormal)
+        public static void Reflect(this ref Vector3 v, Vector3 vecNormal)
         {
             v += 2 * Vector3.Dot(-v, vecNormal) * vecNormal;
         }

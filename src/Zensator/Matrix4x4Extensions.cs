@@ -37,7 +37,7 @@ public static class Matrix4x4Extensions {
 
 
 
-    public static void GetRotationRadian(this ref Matrix4x4 p, Vector3 vRotationAngle) {
+    public static void GetRotationRadian(this ref Matrix4x4 p, ref Vector3 vRotationAngle) {
 
 		Vector3 v3Scale;
 
@@ -121,7 +121,7 @@ public static class Matrix4x4Extensions {
     }
 
 
-    public static void MakeIdent(this Matrix4x4 p)
+    public static void MakeIdent(this ref Matrix4x4 p)
     {
         p.m00 = 1.0f;
         p.m01 = 0.0f;

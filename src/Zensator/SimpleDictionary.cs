@@ -195,8 +195,8 @@ public class SimpleDictionary
     }
 
     /// <summary>
-    /// Opens fileName as given, without the Application.dataPath prefix that Save adds. Current
-    /// entries are cleared first.
+    /// Opens fileName under Application.dataPath, where Save writes it. Current entries are
+    /// cleared first.
     /// </summary>
     public void Load(string fileName)
     {
@@ -208,7 +208,7 @@ public class SimpleDictionary
         // Any read error is swallowed, and the entries read so far are kept.
         try
         {
-            System.IO.StreamReader sr = new System.IO.StreamReader(fileName);
+            System.IO.StreamReader sr = new System.IO.StreamReader(Application.dataPath + "/" + fileName);
 
 
             data = sr.ReadLine();

@@ -62,17 +62,19 @@ namespace DreamMagicBattle.Tests
             FmDataInfoManager.LoadAll(Resources.Load<TextAsset>(GameHost.WorkbookAsset));
             var table = FmDataInfoManager.GetDataInfos(eDataInfoType.QuestTable);
             Assert.Equal(48, FmDataInfoManager.GetDataInfoCount(eDataInfoType.QuestTable));
-            int first = table.Keys.Min(), last = table.Keys.Max();
+            int first = table.Keys.Min();
             var quest = FmDataInfoManager.FindQusetTableData(first);
             Assert.Same(table[first], quest);
             Assert.Same(quest, FmDataInfoManager.Find(eDataInfoType.QuestTable, first));
             Assert.False(string.IsNullOrEmpty(quest.EnglishWord) || string.IsNullOrEmpty(quest.KoreaWord));
-            for (int i = 0; i < 200; i++)
+            var drawnKeys = new HashSet<int>();
+            for (int i = 0; i < 1500; i++)
             {
                 var drawn = FmDataInfoManager.Instance.GetRandomQuestData();
                 Assert.Same(table[drawn.Key], drawn);
-                Assert.NotEqual(last, drawn.Key);
+                drawnKeys.Add(drawn.Key);
             }
+            Assert.Equal(table.Keys.OrderBy(k => k), drawnKeys.OrderBy(k => k));
         }
 
         [Fact]
@@ -130,6 +132,14 @@ namespace DreamMagicBattle.Tests
             Play.Frames(Play.Step);
             Assert.Equal(0.5f, world.GetComponent<CanvasGroup>().alpha, 3);
             Assert.Null(flat.GetComponent<CanvasGroup>());
+
+            // Hidden while its target is far, back when the target comes near again.
+            target.position = new Vector3(2, 1, 20);
+            Play.Frames(Play.Step);
+            Assert.False(world.gameObject.activeSelf);
+            target.position = new Vector3(2, 1, 0);
+            Play.Frames(Play.Step);
+            Assert.True(world.gameObject.activeSelf && world.transform.position == head);
         }
 
         [Fact]
@@ -345,7 +355,7 @@ namespace DreamMagicBattle.Tests
                 settings.Set("url", "a=b");
                 settings.Save("settings.txt");
                 var loaded = new SimpleDictionary();
-                loaded.Load(Path.Combine(dir, "settings.txt"));
+                loaded.Load("settings.txt");
                 Assert.Equal((7, "a=b", 2), (loaded.GetInt("level"), loaded.Get("url"), loaded.Count()));
             }
             finally
@@ -365,6 +375,14 @@ namespace DreamMagicBattle.Tests
             Assert.True(matrix.GetLoc() == new Vector3(1, 2, 3));
             matrix.ZRotation(Mathf.PI / 2);
             Assert.True(new Vector2(matrix.m00, matrix.m01) == new Vector2(0, 1) && new Vector2(matrix.m10, matrix.m11) == new Vector2(-1, 0));
+            var angles = Vector3.zero;
+            matrix.GetRotationRadian(ref angles);
+            Assert.True(angles == new Vector3(0, 0, Mathf.PI / 2));
+            matrix.MakeIdent();
+            Assert.Equal(Matrix4x4.identity, matrix);
+            var ray = new Vector3(1, -1, 0);
+            ray.Reflect(Vector3.up);
+            Assert.True(ray == new Vector3(1, 1, 0));
             LayerMask mask = 0b0101;
             Assert.True(mask.Contains(2) && !mask.Contains(1));
 

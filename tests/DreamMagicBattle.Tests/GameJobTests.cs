@@ -293,6 +293,7 @@ namespace DreamMagicBattle.Tests
             Assert.Equal(eGameState.Playing, FmNetDataCenter.GameState);
             Play.Click("FmWindow_MainGame.OnClickHelp_PopupOpen");
             Assert.True(help.Root.activeSelf);
+            Assert.Equal(0, page());
             Assert.Equal(eGameState.Pause, FmNetDataCenter.GameState);
             Play.Click("FmWindow_MainGame.OnClickHelp_PopupClose");
             Assert.Equal(eGameState.Playing, FmNetDataCenter.GameState);

@@ -117,7 +117,7 @@ namespace DreamMagicBattle.Tests
         }
 
         [Fact]
-        public void ResultPopup_NextLevelPastTheLastGoesToTheStageBoard_ReturnGoesToTheLevelBoard()
+        public void ResultPopup_NextLevelPastTheLastGoesToTheStageBoard_ReturnGoesToTheLevelBoard_CloseLeavesNoPopup()
         {
             Play.PlayLevel(stage: 2, level: GameHost.LevelsPerStage);
             FmWindow_MainGame.Instance.OpenResultPopup();
@@ -136,6 +136,18 @@ namespace DreamMagicBattle.Tests
             Assert.Same(FmRoot.Instance.Scene_Lobby, JScene.Current);
             Assert.True(FmWindow_Lobby.Instance.LevelPopup.Root.activeSelf);
             Assert.Equal(2, FmNetDataCenter.Stage);
+
+            Play.Click("FmWindow_Lobby.OnClickLevel_Select 2");
+            Play.Frames(2.2f);
+            FmWindow_MainGame.Instance.OpenResultPopup();
+            Play.Frames(2.1f);
+            Play.Click("FmWindow_MainGame.OnClickResult_Close");
+            Assert.Same(FmRoot.Instance.Scene_Lobby, JScene.Current);
+            Play.Click("FmWindow_Lobby.OnClickStage_Select 2");
+            Play.Click("FmWindow_Lobby.OnClickLevel_Select 1");
+            Play.Frames(2.2f);
+            Assert.Equal("GameLevel02-01(Clone)", FmStageGameLevel.Instance.name);
+            Assert.False(FmWindow_MainGame.Instance.Popup_Result.Root.activeSelf);
         }
 
         [Fact]

@@ -352,6 +352,7 @@ namespace Zensator.DreamMagicBattle
 
         public void OnClickResult_Close()
         {
+            CloseAllPopups();
             Root.ChangeToLobby();
             Close();
         }
@@ -416,7 +417,7 @@ namespace Zensator.DreamMagicBattle
             Popup_Help.Root.SetActive(true);
             Popup_Help.index = 0;
             InactiveAll();
-
+            ActivePage();
         }
         public void OnClickHelp_PopupOpen()
         {

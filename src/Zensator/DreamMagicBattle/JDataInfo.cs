@@ -202,9 +202,9 @@ namespace Zensator.DreamMagicBattle
 
 
         /// <summary>
-        /// Random.Range with ints excludes the upper bound. With Count 10 this picks keys 1 to 9.
+        /// Random.Range with ints excludes the upper bound, so Count + 1 lets it pick keys 1 to Count.
         /// </summary>
-        public FmDataInfo_QuestTable GetRandomQuestData() => FindQusetTableData(UnityEngine.Random.Range(1, _allDatas[(int)eDataInfoType.QuestTable].Count));
+        public FmDataInfo_QuestTable GetRandomQuestData() => FindQusetTableData(UnityEngine.Random.Range(1, _allDatas[(int)eDataInfoType.QuestTable].Count + 1));
 
 
         public override void CloneDataInfos(JDataInfoManager src)
