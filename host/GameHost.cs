@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using MoreMountains.CorgiEngine;
 using TMPro;
 using Zensator;
@@ -126,7 +127,7 @@ namespace DreamMagicBattle.Host
 
         /// <summary>
         /// Calls `Type.Method [argument]` on the active component of that type, as a button's onClick would,
-        /// queued through JScheduler. Returns an error text, or null when the call was queued.
+        /// or types into its `Type.field`, queued through JScheduler. Returns an error text, or null when queued.
         /// </summary>
         public static string Dispatch(string line)
         {
@@ -147,6 +148,11 @@ namespace DreamMagicBattle.Host
             {
                 return $"no active {names[0]}";
             }
+            // `Type.field text` types the text into a public InputField of the component.
+            if (type.GetField(names[1])?.GetValue(target) is InputField input)
+            {
+                return Post(() => input.text = parts.Length > 1 ? parts[1] : "");
+            }
             int count = parts.Length > 1 ? 1 : 0;
             // A button's onClick passes a string, int, float or bool, so those overloads come first.
             MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -158,7 +164,7 @@ namespace DreamMagicBattle.Host
                 return $"{names[0]} has no {names[1]} with {count} argument(s)";
             }
             object[] args = count == 0 ? new object[0] : new[] { Argument(parts[1], method.GetParameters()[0].ParameterType) };
-            Action call = () =>
+            return Post(() =>
             {
                 try
                 {
@@ -168,7 +174,11 @@ namespace DreamMagicBattle.Host
                 {
                     Debug.LogError(e.InnerException.ToString());
                 }
-            };
+            });
+        }
+
+        static string Post(Action call)
+        {
             if (JScheduler.Instance != null)
             {
                 JScheduler.Instance.AddMainThreadCommand(call);

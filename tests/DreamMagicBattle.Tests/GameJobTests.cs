@@ -97,23 +97,28 @@ namespace DreamMagicBattle.Tests
         }
 
         [Fact]
-        public void LogInPanel_HiddenAtStart_ClearsOnOpen_ShowsErrors_TogglesPassword_Exits()
+        public void LogInPanel_IsTheLobbysLoginPopup_ClearsOnOpen_ShowsErrors_TogglesPassword_Exits()
         {
             Play.Game();
-            var panel = Play.Find<Canvas>().transform.Find("LogInPanel").GetComponent<LogInPanel>();
+            var login = FmWindow_Lobby.Instance.LoginPopup;
+            var panel = login.Root.GetComponent<LogInPanel>();
             Assert.False(panel.gameObject.activeSelf);
-            panel.idInput.text = "old";
-            panel.gameObject.SetActive(true);
+            Assert.Same(panel.passwordInput, login.UserPassword);
+            login.UserID.text = "old";
+            Play.Click("FmWindow_Lobby.OnClickLogin_Open");
+            Assert.True(panel.gameObject.activeSelf);
             Assert.Equal("", panel.idInput.text);
 
-            panel.ErrorPopup("wrong password");
+            Play.Click("LogInPanel.ErrorPopup wrong id");
             Assert.True(Child(panel, "Error").activeSelf);
-            Assert.Equal("wrong password", Child(panel, "Error/ErrorText").GetComponent<Text>().text);
+            Assert.Equal("wrong id", Child(panel, "Error/ErrorText").GetComponent<Text>().text);
 
-            panel.ViewPassWord(false);
-            Assert.Equal(InputField.ContentType.Standard, panel.passwordInput.contentType);
-            panel.passwordInput.text = "secret12!";
-            panel.ViewPassWord(false);
+            panel.passwordInput.contentType = InputField.ContentType.Password;
+            Play.Click("LogInPanel.ViewPassWord false");
+            Assert.Equal(InputField.ContentType.Password, panel.passwordInput.contentType);
+            Play.Click("LogInPanel.passwordInput secret12!");
+            Assert.Equal("secret12!", login.UserPassword.text);
+            Play.Click("LogInPanel.ViewPassWord false");
             Assert.Equal(InputField.ContentType.Standard, panel.passwordInput.contentType);
             panel.ViewPassWord(true);
             Assert.Equal(InputField.ContentType.Password, panel.passwordInput.contentType);
@@ -132,6 +137,8 @@ namespace DreamMagicBattle.Tests
             Assert.Same(FmRoot.Instance.Scene_Lobby, JScene.Current);
             Assert.True(FmWindow_Lobby.Instance.gameObject.activeInHierarchy);
             Assert.False(FmRoot.Instance.Scene_MainGame.gameObject.activeSelf);
+            var fade = Play.Find<Canvas>().transform.Find("Fade").GetComponent<CanvasGroup>();
+            Assert.Equal((0f, false), (fade.alpha, fade.blocksRaycasts));
         }
 
         [Fact]
