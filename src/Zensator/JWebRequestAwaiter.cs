@@ -7,27 +7,21 @@ using UnityEngine.Networking;
 namespace Zensator
 {
     /// <summary>
-    /// Awaiter that lets `await` be used on a UnityWebRequestAsyncOperation, resuming the caller
-    /// from the operation's completed event.
+    /// Awaiter that lets `await` be used on an AsyncOperation, resuming the caller from the
+    /// operation's completed event.
     /// </summary>
-    public class UnityWebRequestAwaiter : INotifyCompletion
+    public abstract class AsyncOperationAwaiter<TOperation> : INotifyCompletion where TOperation : AsyncOperation
     {
-        private UnityWebRequestAsyncOperation asyncOp;
+        protected TOperation asyncOp;
         private Action continuation;
 
-        public UnityWebRequestAwaiter(UnityWebRequestAsyncOperation asyncOp)
+        protected AsyncOperationAwaiter(TOperation asyncOp)
         {
             this.asyncOp = asyncOp;
             asyncOp.completed += OnRequestCompleted;
         }
 
         public bool IsCompleted { get { return asyncOp.isDone; } }
-
-        /// <summary>
-        /// Returns nothing, so the response is read from the UnityWebRequest itself after the
-        /// await.
-        /// </summary>
-        public void GetResult() {}
 
         public void OnCompleted(Action continuation)
         {
@@ -42,35 +36,29 @@ namespace Zensator
     }
 
     /// <summary>
+    /// Awaiter for a UnityWebRequestAsyncOperation.
+    /// </summary>
+    public class UnityWebRequestAwaiter : AsyncOperationAwaiter<UnityWebRequestAsyncOperation>
+    {
+        public UnityWebRequestAwaiter(UnityWebRequestAsyncOperation asyncOp) : base(asyncOp) {}
+
+        /// <summary>
+        /// Returns nothing, so the response is read from the UnityWebRequest itself after the
+        /// await.
+        /// </summary>
+        public void GetResult() {}
+    }
+
+    /// <summary>
     /// Awaiter for Resources.LoadAsync; the await gives the loaded asset.
     /// </summary>
-    public class ResourceRequestAwaiter : INotifyCompletion
+    public class ResourceRequestAwaiter : AsyncOperationAwaiter<ResourceRequest>
     {
-        private ResourceRequest asyncOp;
-        private Action continuation;
-
-        public ResourceRequestAwaiter(ResourceRequest asyncOp)
-        {
-            this.asyncOp = asyncOp;
-            asyncOp.completed += OnRequestCompleted;
-        }
-
-        public bool IsCompleted { get { return asyncOp.isDone; } }
+        public ResourceRequestAwaiter(ResourceRequest asyncOp) : base(asyncOp) {}
 
         public UnityEngine.Object GetResult()
         {
             return asyncOp.asset;
-        }
-
-        public void OnCompleted(Action continuation)
-        {
-            this.continuation = continuation;
-        }
-
-        private void OnRequestCompleted(AsyncOperation obj)
-        {
-            // Null when the request was already done at the await, which then went on at once.
-            continuation?.Invoke();
         }
     }
 

@@ -119,30 +119,29 @@ namespace DreamMagicBattle.Tests
         [Fact]
         public void ResultPopup_NextLevelPastTheLastGoesToTheStageBoard_ReturnGoesToTheLevelBoard_CloseLeavesNoPopup()
         {
+            // Opens the result popup, clicks one of its buttons and waits out the fade to the lobby.
+            void ResultToLobby(string button)
+            {
+                FmWindow_MainGame.Instance.OpenResultPopup();
+                Play.Frames(2.1f);
+                Play.Click("FmWindow_MainGame." + button);
+                Play.Frames(1.2f);
+                Assert.Same(FmRoot.Instance.Scene_Lobby, JScene.Current);
+            }
+
             Play.PlayLevel(stage: 2, level: GameHost.LevelsPerStage);
-            FmWindow_MainGame.Instance.OpenResultPopup();
-            Play.Frames(2.1f);
-            Play.Click("FmWindow_MainGame.OnClickResult_NextLevel");
-            Play.Frames(1.2f);
-            Assert.Same(FmRoot.Instance.Scene_Lobby, JScene.Current);
+            ResultToLobby("OnClickResult_NextLevel");
             Assert.True(FmWindow_Lobby.Instance.StagePopup.Root.activeSelf);
             Assert.Equal(GameHost.LevelsPerStage + 1, FmNetDataCenter.GameLevel);
 
             Play.PlayLevel(stage: 2, level: 1);
-            FmWindow_MainGame.Instance.OpenResultPopup();
-            Play.Frames(2.1f);
-            Play.Click("FmWindow_MainGame.OnClickResult_Return");
-            Play.Frames(1.2f);
-            Assert.Same(FmRoot.Instance.Scene_Lobby, JScene.Current);
+            ResultToLobby("OnClickResult_Return");
             Assert.True(FmWindow_Lobby.Instance.LevelPopup.Root.activeSelf);
             Assert.Equal(2, FmNetDataCenter.Stage);
 
             Play.Click("FmWindow_Lobby.OnClickLevel_Select 2");
             Play.Frames(2.2f);
-            FmWindow_MainGame.Instance.OpenResultPopup();
-            Play.Frames(2.1f);
-            Play.Click("FmWindow_MainGame.OnClickResult_Close");
-            Assert.Same(FmRoot.Instance.Scene_Lobby, JScene.Current);
+            ResultToLobby("OnClickResult_Close");
             Play.Click("FmWindow_Lobby.OnClickStage_Select 2");
             Play.Click("FmWindow_Lobby.OnClickLevel_Select 1");
             Play.Frames(2.2f);
