@@ -237,6 +237,8 @@ namespace DreamMagicBattle.Tests
             Play.Click("FmWindow_MainGame.OnClick_Attack");
             Assert.Equal(100, FmNetDataCenter.Score);
             Assert.True(FmWindow_MainGame.Instance.transform.Find("GainScore").gameObject.activeSelf);
+            FmWindow_MainGame.Instance.ShowHUD_GainScore(false);
+            Assert.False(FmWindow_MainGame.Instance.transform.Find("GainScore").gameObject.activeSelf);
             var drop = Object.FindObjectsOfType<FmStageItem>().Single();
             Assert.Equal(word, drop.Setting.ItemText.text);
             Assert.True(target == null);

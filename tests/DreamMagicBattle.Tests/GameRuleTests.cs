@@ -56,9 +56,9 @@ namespace DreamMagicBattle.Tests
         }
 
         [Fact]
-        public void ParseData_MergesOneWordOnOneEnemyType_IntoOneEntry()
+        public void ParseData_MergesOneWordOnOneEnemyType_IntoOneEntry_AndAGradeWithoutQuestsGetsNoWords()
         {
-            var level = Play.OpenLevel(grade: 1, inLobby: () =>
+            void OnlyApples()
             {
                 var table = FmDataInfoManager.GetDataInfos(eDataInfoType.QuestTable);
                 table.Clear();
@@ -66,13 +66,18 @@ namespace DreamMagicBattle.Tests
                 {
                     table.Add(key, new FmDataInfo_QuestTable { Key = key, Grade = 1, EnglishWord = "apple", KoreaWord = "사과" });
                 }
-            });
+            }
+            var level = Play.OpenLevel(grade: 1, inLobby: OnlyApples);
             var item = Assert.Single(level.GameSetting.ItemsToFind);
             Assert.Equal(("apple", "사과", GameHost.EnemiesPerLevel), (item.ItemName, item.ItemName_Korean, item.ItemCount));
+
+            level = Play.OpenLevel(grade: 2, inLobby: OnlyApples);
+            Assert.Empty(level.GameSetting.ItemsToFind);
+            Assert.True(Play.Logged("No quest for grade 2"));
         }
 
         [Fact]
-        public void OnPickupItem_CountsOnlyTheFirstEntryOfAWord_AndIgnoresUnknownWords()
+        public void OnPickupItem_FillsEachEntryOfAWordInTurn_AndIgnoresUnknownWords()
         {
             var level = Play.PlayLevel();
             level.GameSetting.ItemsToFind = new List<FmStageGameLevel.NItemSetting>
@@ -84,10 +89,13 @@ namespace DreamMagicBattle.Tests
             level.OnPickupItem("pear");
             Assert.Equal(new[] { 1, 0 }, level.GameSetting.ItemsToFind.Select(i => i.FoundItemCount));
             Assert.False(level.CheckGameClear());
+            level.OnPickupItem("apple");
+            Assert.Equal(new[] { 1, 1 }, level.GameSetting.ItemsToFind.Select(i => i.FoundItemCount));
+            Assert.True(level.CheckGameClear());
         }
 
         [Fact]
-        public void RoundEnd_ClearWinsOverTimeOutOnTheSameFrame_ATimeOutFails()
+        public void RoundEnd_ClearWinsOverTimeOutOnTheSameFrame_ATimeOutFailsUnreported()
         {
             var level = Play.PlayLevel();
             level.GameSetting.ItemsToFind.ForEach(i => i.FoundItemCount = i.ItemCount);
@@ -97,11 +105,16 @@ namespace DreamMagicBattle.Tests
             Assert.False(ResultShows("Fail"));
 
             Play.PlayLevel();
+            NetworkManager.uuid = "timedout";
             FmNetDataCenter.GameTimer = 0.001f;
             Play.Frames(2.2f);
             Assert.True(ResultShows("Fail"));
             Assert.Equal(0f, FmNetDataCenter.GameTimer);
             Assert.Equal("1 : 30", ResultText("bg/Mid/TextGroup/Playtime/Value_Time").text);
+            // The server answers in turn, so a report sent at the time-out would be seen before the quit.
+            NetworkManager.QuitGame(true);
+            Play.Until(() => Server.Shared.Saw("/api/quit?uuid=timedout 200"));
+            Assert.False(Server.Shared.Saw("stageclear?uuid=timedout"));
         }
 
         [Fact]

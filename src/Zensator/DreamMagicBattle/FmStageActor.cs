@@ -24,7 +24,7 @@ namespace Zensator.DreamMagicBattle
             public string HitEffect;
             public string HitHudText;
             public string DeathEffect;
-            internal string DropItem;
+            public string DropItem;
             public string KoreanWordSound;
         }
         public NSetting Setting;
@@ -75,8 +75,8 @@ namespace Zensator.DreamMagicBattle
 
             PlayEnglishSound();
             // The Korean sound comes 0.5 s after the English one, so each hit plays the word first
-            // and then its meaning.
-            StartCoroutine(PlayKoreanSound());
+            // and then its meaning. The level runs it, so it still plays after the killing hit.
+            FmStageGameLevel.Instance.StartCoroutine(PlayKoreanSound());
             PlayHitSound();
 
             SpawnHitHudText();

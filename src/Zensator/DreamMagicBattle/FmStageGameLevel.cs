@@ -87,13 +87,19 @@ namespace Zensator.DreamMagicBattle
                 GameSetting.EnemyRoot = Instance.transform.Find("Level/Enemies").gameObject;
             }
 
+            // A grade without quests leaves the enemies without words instead of redrawing forever.
+            if (!FmDataInfoManager.GetDataInfos(eDataInfoType.QuestTable).Values.Any(m => ((FmDataInfo_QuestTable)m).Grade == FmNetDataCenter.Grade))
+            {
+                Debug.LogError("[FmStageGameLevel] No quest for grade " + FmNetDataCenter.Grade);
+                return;
+            }
+
             // Draws one quest for each child under the enemy root.
             for (int i = 0; i < GameSetting.EnemyRoot.transform.childCount; ++i)
             {
                 int grade = FmNetDataCenter.Grade;
                 FmDataInfo_QuestTable randomQuest = FmDataInfoManager.Instance.GetRandomQuestData();
-                // Redraws until the quest's grade matches. This never ends if no quest exists for
-                // FmNetDataCenter.Grade.
+                // Redraws until the quest's grade matches.
                 while (grade != randomQuest.Grade)
                     randomQuest = FmDataInfoManager.Instance.GetRandomQuestData();
 
@@ -182,9 +188,9 @@ namespace Zensator.DreamMagicBattle
         public void OnPickupItem(string itemName)
         {
             Debug.Log("[FmStageGameLevel] OnPickupItem:" + itemName);
-            // Only the first entry with this word is counted, even when the same word is listed
-            // under several enemy names. Unknown words are ignored.
-            NItemSetting item = GameSetting.ItemsToFind.FirstOrDefault(m => m.ItemName.CompareTo(itemName) == 0);
+            // The first entry with this word that still needs it is counted, so the same word
+            // listed under several enemy names fills each entry. Unknown words are ignored.
+            NItemSetting item = GameSetting.ItemsToFind.FirstOrDefault(m => m.ItemName.CompareTo(itemName) == 0 && m.FoundItemCount < m.ItemCount);
             if (null == item)
                 return;
             item.FoundItemCount++;
@@ -218,10 +224,11 @@ namespace Zensator.DreamMagicBattle
         }
         public void ClearPrefabs()
         {
-            // Depends on the LevelStart event having set the actor and camera before the object is
-            // disabled.
-            Destroy(_mainCamera.gameObject);
-            Destroy(_mainActor.gameObject);
+            // The actor and camera are set by the LevelStart event, which may not have come yet.
+            if (null != _mainCamera)
+                Destroy(_mainCamera.gameObject);
+            if (null != _mainActor)
+                Destroy(_mainActor.gameObject);
             _levelManager.Checkpoints.Clear();
             _prefabs.Clear();
             foreach (var item in StageObj)

@@ -193,11 +193,9 @@ namespace Zensator.DreamMagicBattle
         public void ShowHUD_GainScore(bool isActive)
         {
             Transform hud = Instance.transform.Find("GainScore");
-            // When isActive is false, this line still calls SetActive(true), because it passes
-            // !isActive.
             if (!isActive)
             {
-                hud.gameObject.SetActive(!isActive);
+                hud.gameObject.SetActive(isActive);
                 return;
             }
             hud.gameObject.SetActive(isActive);
@@ -296,13 +294,14 @@ namespace Zensator.DreamMagicBattle
 
         public void OpenResultPopup()
         {
-            // This guard makes the method run once per level: the server report, the star record
-            // and the scheduled popup all happen only one time.
+            // This guard makes the method run once per level: the server report of a clear, the
+            // star record and the scheduled popup all happen only one time.
             if(FmNetDataCenter.GameState == eGameState.Result)
             {
                 return;
             }
-            if (!NetworkManager.isGuestLogin)
+            // Only a cleared level is reported to the server.
+            if (!NetworkManager.isGuestLogin && FmStageGameLevel.Instance.CheckGameClear())
             {
                 NetworkManager.StageClear(FmNetDataCenter.Grade, FmNetDataCenter.Stage, FmNetDataCenter.GameLevel);
             }
