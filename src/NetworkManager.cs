@@ -92,6 +92,7 @@ public static class NetworkManager
             {
                 onSuccess?.Invoke(handler.text);
             }
+            req.Dispose();
         }
     }
 

@@ -45,7 +45,7 @@ namespace Zensator
             {
                 case eAssetType.UnityResources:
                     _implAsset = Resources.Load<UnityEngine.Object>(_assetName);
-                    r = (T)Convert.ChangeType(_implAsset, typeof(T));
+                    r = (T)_implAsset;
                     break;
                 case eAssetType.RawBinary:
                     break;
@@ -71,7 +71,7 @@ namespace Zensator
             {
                 case eAssetType.UnityResources:
                     _implAsset = await Resources.LoadAsync<UnityEngine.Object>(_assetName);
-                    r = (T)Convert.ChangeType(_implAsset, typeof(T));
+                    r = (T)_implAsset;
                     break;
                 case eAssetType.RawBinary:
                     break;

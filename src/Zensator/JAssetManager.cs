@@ -18,8 +18,8 @@ namespace Zensator
 
         /// <summary>
         /// Keyed by asset name only. A later request for the same name with a different asset type
-        /// gets the first cached JAsset, with its original type. Entries stay until
-        /// ReleaseCachingAssets.
+        /// gets the first cached JAsset, with its original type. Entries stay until ReleaseAsset
+        /// or ReleaseCachingAssets.
         /// </summary>
         public static IDictionary<string, JAsset> _cachingAssets = new Dictionary<string, JAsset>();
 
@@ -73,8 +73,9 @@ namespace Zensator
         }
         public static void ReleaseAsset(string assetName)
         {
-            var asset = GetAsset(assetName);
+            var asset = _cachingAssets.GetValue(assetName);
             asset?.Release();
+            _cachingAssets.Remove(assetName);
         }
         public static void ReleaseCachingAssets()
         {

@@ -13,13 +13,13 @@ namespace Zensator
             // The unboxing cast needs T's underlying type to be exactly int, or it throws
             // InvalidCastException; the long overloads need long.
             var flagInt = (int)(object)flag;
-            return flags == flagInt || (flags & flagInt) > 0;
+            return flags == flagInt || (flags & flagInt) != 0;
         }
 
         public static bool Compare<T>(long flags, T flag) where T : struct
         {
             var flagLong = (long)(object)flag;
-            return flags == flagLong || (flags & flagLong) > 0;
+            return flags == flagLong || (flags & flagLong) != 0;
         }
 
         public static bool IsSet<T>(int flags, T flag) where T : struct

@@ -214,8 +214,8 @@ namespace Zensator
             }
 
             float c = Mathf.Cos(outRotationY), s = Mathf.Sin(outRotationY); //회전 각의 코사인과 사인 값을 구함
-            matRotation[0, 0] = c; matRotation[0, 2] = -s;                  //y축 회전 변환행렬을 초기화
-            matRotation[2, 0] = s; matRotation[2, 2] = c;
+            matRotation[0, 0] = c; matRotation[0, 2] = s;                   //y축 회전 변환행렬을 초기화
+            matRotation[2, 0] = -s; matRotation[2, 2] = c;
 
 
             float[] vVector = { 0, 0, 1, 1 };                               //보기 축벡터

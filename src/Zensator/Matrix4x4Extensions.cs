@@ -138,6 +138,10 @@ public static class Matrix4x4Extensions {
         p.m22 = 1.0f;
         p.m23 = 0.0f;
 
+        p.m30 = 0.0f;
+        p.m31 = 0.0f;
+        p.m32 = 0.0f;
+        p.m33 = 1.0f;
     }
 
     public static Vector3 GetLoc(ref this Matrix4x4 p)

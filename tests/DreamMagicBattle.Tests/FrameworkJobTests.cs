@@ -35,6 +35,11 @@ namespace DreamMagicBattle.Tests
     {
     }
 
+    public class BrokenListener : JWebListener
+    {
+        protected override System.Net.HttpStatusCode ReadDataGet(System.Net.HttpListenerContext ctx) => throw new InvalidOperationException("broken handler");
+    }
+
     public class FrameworkJobTests
     {
         static void Set(object target, string field, object value)
@@ -85,6 +90,8 @@ namespace DreamMagicBattle.Tests
             prefab.AddComponent<TouchCounter>();
             Assert.Same(prefab, JAssetManager.Load<GameObject>("Tests/Asset"));
             Assert.Same(prefab, Wait(JAssetManager.LoadAsync<GameObject>("Tests/Asset")));
+            Assert.Same(prefab, JAssetManager.Load<UnityEngine.Object>("Tests/Asset"));
+            Assert.Same(prefab, Wait(JAssetManager.LoadAsync<object>("Tests/Asset")));
 
             var counter = JAssetManager.Instantiate<TouchCounter>("Tests/Asset", new Vector3(1, 2, 0), Quaternion.identity);
             Assert.NotSame(prefab, counter.gameObject);
@@ -263,12 +270,22 @@ namespace DreamMagicBattle.Tests
             string body = Wait(JUnityWebRequest.SendWebMessageText(eWebRequestMethod.Get, "login", "uuid", "web"));
             Assert.StartsWith("[\"OK\",{", body);
             Assert.Contains("\"UserId\":\"web\"", body);
+            // A Post's one parameter is its body, not a query.
+            Assert.Contains("uuid is missing", Wait(JUnityWebRequest.SendWebMessageText(eWebRequestMethod.Post, "login", "uuid=web")));
 
             int port = Play.FreePort();
             Assert.True(new JWebListener().StartHttpListener(port));
             var request = UnityWebRequest.Get($"http://127.0.0.1:{port}/anything");
             Assert.Equal("OK", Wait(JUnityWebRequest.SendWebRequest(request)).text);
             Assert.Equal(200, request.responseCode);
+            port = Play.FreePort();
+            Assert.True(new BrokenListener().StartHttpListener(port));
+            request = UnityWebRequest.Get($"http://127.0.0.1:{port}/anything");
+            Assert.Equal("InternalServerError", Wait(JUnityWebRequest.SendWebRequest(request)).text);
+            Assert.True(Play.Logged("broken handler"));
+
+            JWebBase.BaseUrl = $"http://127.0.0.1:{Play.FreePort()}/api";
+            Assert.Null(Wait(JUnityWebRequest.SendWebMessage(eWebRequestMethod.Get, "login", "uuid", "web")));
         }
 
         [Fact]
@@ -373,13 +390,15 @@ namespace DreamMagicBattle.Tests
             var matrix = Matrix4x4.identity;
             matrix.Translation(new Vector3(1, 2, 3));
             Assert.True(matrix.GetLoc() == new Vector3(1, 2, 3));
+            matrix.MakeIdent();
+            Assert.Equal(Matrix4x4.identity, matrix);
             matrix.ZRotation(Mathf.PI / 2);
             Assert.True(new Vector2(matrix.m00, matrix.m01) == new Vector2(0, 1) && new Vector2(matrix.m10, matrix.m11) == new Vector2(-1, 0));
             var angles = Vector3.zero;
             matrix.GetRotationRadian(ref angles);
             Assert.True(angles == new Vector3(0, 0, Mathf.PI / 2));
-            matrix.MakeIdent();
-            Assert.Equal(Matrix4x4.identity, matrix);
+            new Vector3(1, 0, 0).GetRotationAngle(out float pitch, out float yaw);
+            Assert.Equal((0f, Mathf.PI / 2), (pitch, yaw));
             var ray = new Vector3(1, -1, 0);
             ray.Reflect(Vector3.up);
             Assert.True(ray == new Vector3(1, 1, 0));

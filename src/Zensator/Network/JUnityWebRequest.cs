@@ -41,10 +41,12 @@ namespace Zensator.Network
                 default:
                     return ""; /// Wrong Use
             }
-            var result = await SendWebRequest(req);
-            // Empty text flows on to parsing, which yields null and throws on indexing in the
-            // untyped form.
-            return result != null ? result.text : "";
+            using (req)
+            {
+                var result = await SendWebRequest(req);
+                // Empty text flows on to parsing, which yields null in the untyped form.
+                return result != null ? result.text : "";
+            }
         }
 
         public static async Task<string> SendWebMessage(eWebRequestMethod method_type, string method_name, params string[] parameters)
@@ -104,8 +106,11 @@ namespace Zensator.Network
                 default:
                     return ""; //Use Missed Web Request Case Logic
             }
-            var result = await SendWebRequest(req);
-            return result != null ? result.text : "";
+            using (req)
+            {
+                var result = await SendWebRequest(req);
+                return result != null ? result.text : "";
+            }
         }
 
         public static async Task<string> SendWebMessage(eWebRequestMethod method_type, string method_name, object data1, object data2 = null)

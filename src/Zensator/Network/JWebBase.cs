@@ -27,16 +27,16 @@ namespace Zensator.Network
 
         /// <summary>
         /// Segments are name/value pairs joined with commas, e.g. ("a","1","b","2") gives
-        /// base/m?a=1,b=2; values are not escaped.
+        /// base/m?a=1,b=2; values are not escaped, and a last segment without a value is left out.
         /// </summary>
         public static string MakeUrl(string base_url, string method_name, params string[] segments)
         {
             string url = base_url + @"/" + method_name;
 
-            if (segments.Length > 0)
+            if (segments.Length > 1)
             {
                 url += @"?";
-                for (int i = 0; i < segments.Length; i += 2)
+                for (int i = 0; i + 1 < segments.Length; i += 2)
                 {
                     if (i > 0)
                     {
@@ -50,8 +50,8 @@ namespace Zensator.Network
 
         public static string ParseWebResponse(string request)
         {
-            // A non-string first element gives null; an empty array throws.
-            var result = JsonConvert.DeserializeObject<object[]>(request)[0] as string;
+            // Empty text or a non-string first element gives null; an empty array throws.
+            var result = JsonConvert.DeserializeObject<object[]>(request)?[0] as string;
             return result;
         }
 

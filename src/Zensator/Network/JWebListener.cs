@@ -56,13 +56,23 @@ namespace Zensator.Network
                     _ = Task.Run(async () =>
                     {
                         HttpStatusCode status;
-                        if (ctx.Request.HttpMethod == "POST")
+                        // A handler that throws is logged and answered with 500, so the
+                        // response is still closed.
+                        try
                         {
-                            status = await ReadDataPost(ctx);
+                            if (ctx.Request.HttpMethod == "POST")
+                            {
+                                status = await ReadDataPost(ctx);
+                            }
+                            else
+                            {
+                                status = ReadDataGet(ctx);
+                            }
                         }
-                        else
+                        catch (Exception e)
                         {
-                            status = ReadDataGet(ctx);
+                            JLogger.WriteError(e.ToString());
+                            status = HttpStatusCode.InternalServerError;
                         }
                         // The body is the enum name, e.g. OK for 200, not a number.
                         var buffer = Encoding.UTF8.GetBytes(status.ToString());

@@ -7,8 +7,8 @@ namespace Zensator.Network
     {
 
         /// <summary>
-        /// For Get and Delete only; parameters are name/value pairs and must have even length or
-        /// MakeUrl goes out of range.
+        /// For Get and Delete only; parameters are name/value pairs, and MakeUrl leaves out an
+        /// unpaired last one.
         /// </summary>
         public static async Task<string> SendWebMessage(eWebRequestMethod method_type, string method_name, params string[] parameters)
         {
@@ -28,7 +28,7 @@ namespace Zensator.Network
                     return "WrongUse";
 
             }
-            // Throws if the reply is not a JSON array or is empty; only the generic overloads
+            // Throws if the reply is not a JSON array or is an empty one; only the generic overloads
             // catch parse errors.
             return JWebBase.ParseWebResponse(result);
         }
