@@ -52,14 +52,14 @@ public class FadeInOutManager : MonoBehaviour
     {
         // With duration 2, alpha reaches 0.25 after 0.5 seconds. With duration 0 the loop is
         // skipped and alpha jumps straight to its end value.
-        var reverseDuration = 1/duration;
+        var inverseDuration = 1/duration;
         var timer = 0.0f;
         if (isFadein)
         {
             canvasGroup.alpha = 0;
             while (timer < duration)
             {
-                canvasGroup.alpha = timer * reverseDuration;
+                canvasGroup.alpha = timer * inverseDuration;
                 yield return null;
                 timer += Time.deltaTime;
             }
@@ -73,7 +73,7 @@ public class FadeInOutManager : MonoBehaviour
             canvasGroup.alpha = 1;
             while (timer < duration)
             {
-                canvasGroup.alpha = 1 - timer * reverseDuration;
+                canvasGroup.alpha = 1 - timer * inverseDuration;
                 yield return null;
                 timer += Time.deltaTime;
             }

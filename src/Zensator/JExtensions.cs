@@ -175,7 +175,7 @@ namespace Zensator
             return Vector3.Distance(p, p2);
         }
 
-        public static float GetLens(this Vector3 v)
+        public static float GetLength(this Vector3 v)
         {
             return (float)Mathf.Sqrt((v.x * v.x + v.y * v.y + v.z * v.z));
         }
@@ -183,7 +183,7 @@ namespace Zensator
         /// <summary>
         /// Returns the cross product a × b.
         /// </summary>
-        public static Vector3 Pow(this Vector3 a, Vector3 b)
+        public static Vector3 Cross(this Vector3 a, Vector3 b)
         {
             return new Vector3((a.y * b.z - a.z * b.y), (a.z * b.x - a.x * b.z), (a.x * b.y - a.y * b.x)); 
         }
@@ -312,11 +312,11 @@ namespace Zensator
         }
 
         /// <summary>
-        /// As with the bool version, unparsable text gives 0 rather than defualtValue.
+        /// As with the bool version, unparsable text gives 0 rather than defaultValue.
         /// </summary>
-        public static int GetAttrInt(this XmlNode node, string name, int defualtValue = 0)
+        public static int GetAttrInt(this XmlNode node, string name, int defaultValue = 0)
         {
-            int a = defualtValue;
+            int a = defaultValue;
             var att = node.Attributes[name];
             if (att != null)
             {

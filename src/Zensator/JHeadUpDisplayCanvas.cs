@@ -66,8 +66,8 @@ namespace Zensator
                     float distance = (hudPosition - cameraPosition).magnitude;
                     // The bounds are reversed, so alpha is 1 at fadeDistance or closer and 0 at
                     // fadeDistance + 2 or beyond; with 10, a distance of 11 gives 0.5.
-                    float otherValue = Mathf.InverseLerp(_fadeDistance + 2, _fadeDistance, distance);  //------ 멀리 있을수록 hud 숨기기 - fadeDistance 값에 따라 숨기는 연출
-                    hud.SetAlpha(otherValue);
+                    float alpha = Mathf.InverseLerp(_fadeDistance + 2, _fadeDistance, distance);  //------ 멀리 있을수록 hud 숨기기 - fadeDistance 값에 따라 숨기는 연출
+                    hud.SetAlpha(alpha);
                 }
             }
         }

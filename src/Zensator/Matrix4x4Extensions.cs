@@ -48,9 +48,9 @@ public static class Matrix4x4Extensions {
 		zAxis = new Vector3(p.m20, p.m21, p.m22);
 
 
-		v3Scale.x = xAxis.GetLens();
-		v3Scale.y = yAxis.GetLens();
-		v3Scale.z = zAxis.GetLens();
+		v3Scale.x = xAxis.GetLength();
+		v3Scale.y = yAxis.GetLength();
+		v3Scale.z = zAxis.GetLength();
 
 
 		//이건 왼손좌표계.

@@ -68,7 +68,7 @@ namespace DreamMagicBattle.Tests
             var table = FmDataInfoManager.GetDataInfos(eDataInfoType.QuestTable);
             Assert.Equal(48, FmDataInfoManager.GetDataInfoCount(eDataInfoType.QuestTable));
             int first = table.Keys.Min();
-            var quest = FmDataInfoManager.FindQusetTableData(first);
+            var quest = FmDataInfoManager.FindQuestTableData(first);
             Assert.Same(table[first], quest);
             Assert.Same(quest, FmDataInfoManager.Find(eDataInfoType.QuestTable, first));
             Assert.False(string.IsNullOrEmpty(quest.EnglishWord) || string.IsNullOrEmpty(quest.KoreaWord));

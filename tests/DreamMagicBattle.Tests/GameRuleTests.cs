@@ -48,9 +48,9 @@ namespace DreamMagicBattle.Tests
             Play.Boot();
             FmDataInfoManager.LoadAll(new TextAsset(File.ReadAllBytes(Path.Combine(System.AppContext.BaseDirectory, "Data", "QuestRules.xlsx"))));
             Assert.Equal(new[] { 1, 2, 5 }, FmDataInfoManager.GetDataInfos(eDataInfoType.QuestTable).Keys.OrderBy(k => k));
-            Assert.Equal("apple", FmDataInfoManager.FindQusetTableData(1).EnglishWord);
-            Assert.Equal(1, FmDataInfoManager.FindQusetTableData(1).Grade);
-            Assert.Equal("해", FmDataInfoManager.FindQusetTableData(5).KoreaWord);
+            Assert.Equal("apple", FmDataInfoManager.FindQuestTableData(1).EnglishWord);
+            Assert.Equal(1, FmDataInfoManager.FindQuestTableData(1).Grade);
+            Assert.Equal("해", FmDataInfoManager.FindQuestTableData(5).KoreaWord);
             Assert.True(Play.Logged("DataKey  :  3  -  [ 영어단어 없음 ]"));
             Assert.True(Play.Logged("DataKey  :  4  -  [ 한국 뜻 없음 ]"));
         }

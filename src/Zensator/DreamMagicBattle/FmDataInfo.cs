@@ -137,7 +137,7 @@ namespace Zensator.DreamMagicBattle
             return AllDatas[(int)di].Count;
         }
 
-        public static FmDataInfo_QuestTable FindQusetTableData(int key) => (FmDataInfo_QuestTable)Find(eDataInfoType.QuestTable, key);
+        public static FmDataInfo_QuestTable FindQuestTableData(int key) => (FmDataInfo_QuestTable)Find(eDataInfoType.QuestTable, key);
 
         #region Super DataLoad
 
@@ -204,7 +204,7 @@ namespace Zensator.DreamMagicBattle
         /// <summary>
         /// Random.Range with ints excludes the upper bound, so Count + 1 lets it pick keys 1 to Count.
         /// </summary>
-        public FmDataInfo_QuestTable GetRandomQuestData() => FindQusetTableData(UnityEngine.Random.Range(1, _allDatas[(int)eDataInfoType.QuestTable].Count + 1));
+        public FmDataInfo_QuestTable GetRandomQuestData() => FindQuestTableData(UnityEngine.Random.Range(1, _allDatas[(int)eDataInfoType.QuestTable].Count + 1));
 
 
         public override void CloneDataInfos(JDataInfoManager src)

@@ -81,8 +81,8 @@ namespace Zensator.DreamMagicBattle
 
             SpawnHitHudText();
 
-            // The target is set before OnDeath, because ShowHUD_GainScore reads CurrenTarget.
-            FmWindow_MainGame.Instance.CurrenTarget = this;
+            // The target is set before OnDeath, because ShowHUD_GainScore reads CurrentTarget.
+            FmWindow_MainGame.Instance.CurrentTarget = this;
             if (_health.CurrentHealth <= 0)
             {
                 OnDeath();

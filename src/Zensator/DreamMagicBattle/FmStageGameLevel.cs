@@ -55,9 +55,9 @@ namespace Zensator.DreamMagicBattle
         {
             Instance = this;
 
-            GameObject gameObject = Instantiate(Root.Manager.GameLevelCommonPrefab, transform);
-            gameObject.SetActive(true);
-            _levelManager = gameObject.transform.GetComponentInChildren<LevelManager>();
+            GameObject levelCommon = Instantiate(Root.Manager.GameLevelCommonPrefab, transform);
+            levelCommon.SetActive(true);
+            _levelManager = levelCommon.transform.GetComponentInChildren<LevelManager>();
 
             ParseData();
 

@@ -28,7 +28,7 @@ namespace Zensator.DreamMagicBattle
         /// the hit handler has to set it before that call.
         /// </summary>
         FmStageActor _currentTarget { get; set; } = null;
-        public FmStageActor CurrenTarget
+        public FmStageActor CurrentTarget
         {
             get => _currentTarget;
             set => _currentTarget = value;
@@ -120,10 +120,10 @@ namespace Zensator.DreamMagicBattle
             // 67.5*3+315 = 517.5 for y and 135*3 = 405 for the height. A list with no rows is
             // still sized as one row.
             float offset = 315f;
-            int cuurentItemRootChildCount = Mathf.Clamp(ItemWindow.ListItemRoot.childCount, 1, ItemWindow._maxScrollHeightCount);
+            int visibleRowCount = Mathf.Clamp(ItemWindow.ListItemRoot.childCount, 1, ItemWindow._maxScrollHeightCount);
             var rt = ItemWindow.ScrollItemRoot.GetComponent<RectTransform>();
-            rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, (67.5f * cuurentItemRootChildCount) + offset);
-            rt.sizeDelta = new Vector2(this.ItemWindow.ScrollItemRoot.GetComponent<RectTransform>().rect.width, this.ItemWindow._defaultHeight * cuurentItemRootChildCount);
+            rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, (67.5f * visibleRowCount) + offset);
+            rt.sizeDelta = new Vector2(this.ItemWindow.ScrollItemRoot.GetComponent<RectTransform>().rect.width, this.ItemWindow._defaultHeight * visibleRowCount);
        
             // The pause and the tutorial wait until the fade finishes. GameState is set to Pause
             // straight away, so the timer logic stops before the fade ends.
@@ -174,14 +174,14 @@ namespace Zensator.DreamMagicBattle
 
             Information.Score.text = $"{FmNetDataCenter.Score}";
 
-            if (GetHpTostring() <= 0)
+            if (GetHpFromString() <= 0)
             {
                 OpenResultPopup();
             }
         }
 
         // Hp string to Int
-        public int GetHpTostring()
+        public int GetHpFromString()
         {
             char separator = '/';
             string[] arr = Information.Hp.text.Split(separator);
@@ -201,7 +201,7 @@ namespace Zensator.DreamMagicBattle
             hud.gameObject.SetActive(isActive);
 
             Vector3 offset = new Vector3(0, 3f, 0);
-            Vector2 screenPosition = RectTransformUtility.WorldToScreenPoint(Camera.main, CurrenTarget.transform.position + offset);
+            Vector2 screenPosition = RectTransformUtility.WorldToScreenPoint(Camera.main, CurrentTarget.transform.position + offset);
             
             Vector3 worldPosition = Vector3.zero;
             RectTransformUtility.ScreenPointToWorldPointInRectangle(_currentTarget.gameObject.GetRectTransform(), screenPosition, Camera.main, out worldPosition);
@@ -210,13 +210,13 @@ namespace Zensator.DreamMagicBattle
             hud.transform.position = screenPosition;
 
             Text score = hud.GetComponent<Text>();
-            int from = CurrenTarget.Score;
-            int to = 0;
+            int to = CurrentTarget.Score;
+            int from = 0;
             score.text = "";
             hud.Translate(Vector3.up);
             // Counts from 0 up to the target's Score over 0.5 s, while the HUD rises one unit for
             // 1 s and then hides.
-            score.DOCounter(to, from, 0.5f);
+            score.DOCounter(from, to, 0.5f);
             hud.transform.DOMove(new Vector2(hud.transform.position.x, hud.transform.position.y+1),1).OnComplete(() =>
             {
                 hud.gameObject.SetActive(false);

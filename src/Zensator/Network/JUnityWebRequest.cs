@@ -91,16 +91,16 @@ namespace Zensator.Network
                     // If data1 matches none of the types, req stays null and is passed on as is.
                     break;
                 case eWebRequestMethod.Put:
-                    var data_3 = data1 as byte[];
+                    var bytes = data1 as byte[];
                     // The string check comes first, so text bodies take the string overload.
-                    var data_4 = data1 as string;
-                    if (data_4 != null)
+                    var text = data1 as string;
+                    if (text != null)
                     {
-                        req = UnityWebRequest.Put(url, data_4);
+                        req = UnityWebRequest.Put(url, text);
                     }
-                    else if (data_3 != null)
+                    else if (bytes != null)
                     {
-                        req = UnityWebRequest.Put(url, data_3);
+                        req = UnityWebRequest.Put(url, bytes);
                     }
                     break;
                 default:

@@ -48,11 +48,10 @@ namespace Zensator.Network
             return url;
         }
 
-        public static string ParseWebResponse(string request)
+        public static string ParseWebResponse(string response)
         {
             // Empty text or a non-string first element gives null; an empty array throws.
-            var result = JsonConvert.DeserializeObject<object[]>(request)?[0] as string;
-            return result;
+            return JsonConvert.DeserializeObject<object[]>(response)?[0] as string;
         }
 
         public static (string,T) ParseWebResponse<T>(string response)
