@@ -85,10 +85,8 @@ public class LogInPanel : MonoBehaviour
 
         if (!space && text.Any(x => char.IsWhiteSpace(x)))
         {
-            {
-                Debug.Log("해당 문자는 공백을 포함하고 있습니다.");
-                return false;
-            }
+            Debug.Log("해당 문자는 공백을 포함하고 있습니다.");
+            return false;
         }
 
         if (!specialCharacters && ContainsSpecialCharacter(text))

@@ -40,30 +40,30 @@ namespace Zensator
         public static void Set<T>(ref int flags, T flag) where T : struct
         {
             var flagInt = 1 << (int) (object) flag;
-            flags = (int) (object) (flags | flagInt);
+            flags = flags | flagInt;
         }
 
         public static void Set<T>(ref long flags, T flag) where T : struct
         {
             long flagLong = ((long)1) << (int)(object)flag;
-            flags = (long)(object)(flags | flagLong);
+            flags = flags | flagLong;
         }
 
         public static void Unset<T>(ref int flags, T flag) where T : struct
         {
             var flagInt = 1 << (int) (object) flag;
-            flags = (int) (object) (flags & ~flagInt);
+            flags = flags & ~flagInt;
         }
 
         public static void Unset<T>(ref long flags, T flag) where T : struct
         {
             long flagLong = ((long)1) << (int)(object)flag;
-            flags = (long)(object)(flags & ~flagLong);
+            flags = flags & ~flagLong;
         }
 
         public static void SetMask(ref long flags, long flagValue)
         {
-            flags = (long)(object)(flags | flagValue);
+            flags = flags | flagValue;
         }
 
         public static bool IsMaskSet(long flags, long flag)
@@ -75,12 +75,12 @@ namespace Zensator
 
         public static void UnsetMask(ref long flags, long flagValue)
         {
-            flags = (long)(object)(flags & ~flagValue);
+            flags = flags & ~flagValue;
         }
 
         public static void SetMask(ref int flags, int flagValue)
         {
-            flags = (int)(object)(flags | flagValue);
+            flags = flags | flagValue;
         }
 
         public static bool IsMaskSet(int flags, int flag)
@@ -90,7 +90,7 @@ namespace Zensator
 
         public static void UnsetMask(ref int flags, int flagValue)
         {
-            flags = (int)(object)(flags & ~flagValue);
+            flags = flags & ~flagValue;
         }
     }
 }

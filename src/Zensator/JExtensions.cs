@@ -177,7 +177,7 @@ namespace Zensator
 
         public static float GetLength(this Vector3 v)
         {
-            return (float)Mathf.Sqrt((v.x * v.x + v.y * v.y + v.z * v.z));
+            return Mathf.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
         }
 
         /// <summary>

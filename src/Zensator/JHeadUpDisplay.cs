@@ -85,13 +85,12 @@ namespace Zensator
                     vScreenPoint.x = -10000;
                 }
 
-                transform.position = new Vector3(vScreenPoint.x, vScreenPoint.y, vScreenPoint.z);
+                transform.position = vScreenPoint;
                 transform.localRotation = Quaternion.identity;
                 transform.localScale = Vector3.one;
             }
             else if(eHudType.World3D == HudType)
             {
-                Vector3 cameraPos = camera.transform.position;
                 transform.position = position;
 
                 // AlwaysFace copies the full camera rotation; RotationY copies only the yaw, so

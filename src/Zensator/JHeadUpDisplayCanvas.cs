@@ -74,7 +74,7 @@ namespace Zensator
         
         public JHeadUpDisplay AddHud(JHeadUpDisplay hud)
         {
-            if (null == (UnityEngine.Object)hud) { return null; }
+            if (null == hud) { return null; }
 
             _huds.Add(hud);
             return hud;
@@ -85,7 +85,7 @@ namespace Zensator
         /// </summary>
         public bool RemoveHud(JHeadUpDisplay hud)
         {
-            if (null == (UnityEngine.Object)hud) { return false; }
+            if (null == hud) { return false; }
 
             Destroy(hud.gameObject);
 

@@ -62,10 +62,9 @@ namespace Zensator
 
         public async Task<JHeadUpDisplay> MakeHud(eHudType hud_type, string prefab_name, Transform targetTM, Transform parentTM = null)
         {
-            GameObject hud_object = null;            
             // The asset key is _prefabPrefix followed by prefab_name, e.g. "HUD/" + "Name" gives
             // "HUD/Name".
-            hud_object = await JAssetManager.InstantiateAsync(_prefabPrefix +prefab_name, Vector3.zero, Quaternion.identity, null);
+            GameObject hud_object = await JAssetManager.InstantiateAsync(_prefabPrefix +prefab_name, Vector3.zero, Quaternion.identity, null);
             
             // Returns null if loading failed or the prefab has no JHeadUpDisplay.
             if (null == hud_object || null == hud_object.GetComponent<JHeadUpDisplay>())
@@ -88,7 +87,7 @@ namespace Zensator
 
         public bool AddHudCanvas(JHeadUpDisplayCanvas hud_canvas)
         {
-            if (null == (UnityEngine.Object)hud_canvas) { return false; }
+            if (null == hud_canvas) { return false; }
 
             _hudCanvas.Add(hud_canvas);
             return true;

@@ -59,9 +59,8 @@ namespace Zensator
                 JEventHandler.ExecuteEvent(JEvents.OnTouchDown);
             }
 
-            _mouseMovement = Vector2.zero;
-            // Line 60 leaves the previous position holding last frame's pointer, so this is the
-            // per-frame delta.
+            // The previous position still holds last frame's pointer, so this is the per-frame
+            // delta.
             _mouseMovement = _mousePosition - _prevMouseDownPosition;
             _prevMouseDownPosition = _mousePosition;
 

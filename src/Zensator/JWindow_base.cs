@@ -229,7 +229,7 @@ namespace Zensator
             if (resetTM)
             {
                 go.transform.localPosition = Vector3.zero;
-                go.transform.localScale = new Vector3(1f, 1f, 1f);
+                go.transform.localScale = Vector3.one;
             }
 
             return item;
@@ -258,8 +258,7 @@ namespace Zensator
             for (var i = parentTM.childCount - 1; i >= 0; --i)
             {
                 var item = parentTM.GetChild(i).GetComponent<T>();
-                // Same as item != null, using Unity's null check.
-                if (item == null == false && pred(item))
+                if (item != null && pred(item))
                 {
                     GameObject.Destroy(item.gameObject);
                 }

@@ -16,19 +16,17 @@ public static class Matrix4x4Extensions {
 		// vecDir is a copy, so normalizing it leaves the caller's vector unchanged.
 		vecDir.Normalize();
 
-		Vector3 normalized=vecDir;
+		p.m00 = vecDir.x * vecDir.x * (1 - c) + c;
+		p.m01 = vecDir.x * vecDir.y * (1 - c) - vecDir.z * s;
+		p.m02 = vecDir.x * vecDir.z * (1 - c) + vecDir.y * s;
 
-		p.m00 = normalized.x * normalized.x * (1 - c) + c;
-		p.m01 = normalized.x * normalized.y * (1 - c) - normalized.z * s;
-		p.m02 = normalized.x * normalized.z * (1 - c) + normalized.y * s;
+		p.m10 = vecDir.y * vecDir.x * (1 - c) + vecDir.z * s;
+		p.m11 = vecDir.y * vecDir.y * (1 - c) + c;
+		p.m12 = vecDir.y * vecDir.z * (1 - c) - vecDir.x * s;
 
-		p.m10 = normalized.y * normalized.x * (1 - c) + normalized.z * s;
-		p.m11 = normalized.y * normalized.y * (1 - c) + c;
-		p.m12 = normalized.y * normalized.z * (1 - c) - normalized.x * s;
-
-		p.m20 = normalized.z * normalized.x * (1 - c) - normalized.y * s;
-		p.m21 = normalized.z * normalized.y * (1 - c) + normalized.x * s;
-		p.m22 = normalized.z * normalized.z * (1 - c) + c;
+		p.m20 = vecDir.z * vecDir.x * (1 - c) - vecDir.y * s;
+		p.m21 = vecDir.z * vecDir.y * (1 - c) + vecDir.x * s;
+		p.m22 = vecDir.z * vecDir.z * (1 - c) + c;
 
 		p.m03 = p.m13 = p.m23 = 0;
 		p.m30 = p.m31 = p.m32 = 0;

@@ -89,15 +89,14 @@ public class SimpleDictionary
         string strGetValue = Get(name);
         int cutCount = 0;
 
-        int StartIndex = 0;
-        int EndIndex = 0;
+        int startIndex = 0;
+        int pieceLength = 0;
 
-        char[] charGetValue = new char[strGetValue.Length];
-        charGetValue = strGetValue.ToCharArray(0, strGetValue.Length);
+        char[] charGetValue = strGetValue.ToCharArray();
 
         for (int i = 0; i < strGetValue.Length; i++)
         {
-            if (charGetValue[i].ToString() == compare.ToString())
+            if (charGetValue[i].ToString() == compare)
             {
                 cutCount++;
             }
@@ -109,25 +108,25 @@ public class SimpleDictionary
 
         for (int i = 0; i < cutCount + 1; i++)
         {
-            int temp = (strGetValue.IndexOf(compare, StartIndex));
+            int separatorIndex = strGetValue.IndexOf(compare, startIndex);
             if (i != cutCount)
             {
-                EndIndex = temp - StartIndex;
+                pieceLength = separatorIndex - startIndex;
             }
             else
             {
-                EndIndex = strGetValue.Length - StartIndex;
+                pieceLength = strGetValue.Length - startIndex;
             }
 
-            for (int j = StartIndex; j < EndIndex + StartIndex; j++)
+            for (int j = startIndex; j < pieceLength + startIndex; j++)
             {
                 strTemp[i] = strTemp[i] + charGetValue[j];
 
-                nArray[i] = int.Parse(strTemp[i].ToString());
+                nArray[i] = int.Parse(strTemp[i]);
 
             }
 
-            StartIndex = temp + 1;
+            startIndex = separatorIndex + 1;
 
         }
 

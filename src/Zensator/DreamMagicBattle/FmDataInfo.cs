@@ -152,8 +152,6 @@ namespace Zensator.DreamMagicBattle
 
             JLogger.ColorWrite(eLogColor.RED, $"jsonText Length : {jsonText.bytes.Length}");
 
-            var jsonTextPath = Path.Combine(Application.dataPath, TextDataPath);
-
             if (_instance == null)
             {
                 _instance = new FmDataInfoManager();
@@ -182,11 +180,7 @@ namespace Zensator.DreamMagicBattle
             foreach (FmDataInfo data in _allDatas[(int)eDataInfoType.QuestTable].Values)
                 ((FmDataInfo_QuestTable)data).SetDataVerification();
 
-            _allDatas[(int)eDataInfoType.QuestTable].RemoveAll(d =>
-            {
-                FmDataInfo_QuestTable temp = (FmDataInfo_QuestTable)d;
-                return !temp.QuestDataValidity;
-            });
+            _allDatas[(int)eDataInfoType.QuestTable].RemoveAll(d => !((FmDataInfo_QuestTable)d).QuestDataValidity);
         }
 
         public override void OnLoad()

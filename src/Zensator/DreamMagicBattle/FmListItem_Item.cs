@@ -30,7 +30,6 @@ namespace Zensator.DreamMagicBattle
         public void ReloadItemList(FmStageGameLevel.NItemSetting item)
         {
             Setting.Word.text = item.ItemName;
-            int len = item.ItemName.Length;
             Setting.Count.text = string.Format("{0}/{1}", item.FoundItemCount, item.ItemCount);
             if (item.FoundItemCount >= item.ItemCount)
             {
@@ -42,7 +41,6 @@ namespace Zensator.DreamMagicBattle
         public void ReloadItemList_Korean(FmStageGameLevel.NItemSetting item)
         {
             Setting.Word_Korean.text = item.ItemName_Korean;
-            int len = item.ItemName_Korean.Length;
             Setting.Count.text = string.Format("{0}/{1}", item.FoundItemCount, item.ItemCount);
             if (item.FoundItemCount >= item.ItemCount)
             {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JMainActor = Zensator.DreamMagicBattle.FmMainActor;
 using MoreMountains.CorgiEngine;
 
 namespace Zensator.DreamMagicBattle

@@ -46,8 +46,6 @@ namespace Zensator.DreamMagicBattle
             JWindow_base.GuiPath = "Assets/Data/02. Gui/Prefabs/";
             FmNetDataCenter.InitVirtualDatas();
 
-            // Per the line's own comment, the game can run with none of the common level prefab
-            // active.
             Manager.GameLevelCommonPrefab.SetActive(false); // ★ 전부 없어도 게임이 실행될 수 있음
 
             FmDataInfoManager.LoadAll(GameSetting.JsonFile);

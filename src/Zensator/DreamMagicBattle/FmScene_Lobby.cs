@@ -17,9 +17,7 @@ namespace Zensator.DreamMagicBattle
         {
             base.OnEnable();
 
-            {
-                Window_Lobby?.SetActive(true);
-            }
+            Window_Lobby?.SetActive(true);
         }
 
         public override void OnDisable()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JStageActor = Zensator.DreamMagicBattle.FmStageActor;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;
@@ -144,8 +143,7 @@ namespace Zensator.DreamMagicBattle
             }
 
             FmStageItem spawnedItem = FmStageGameLevel.Instance.InstantiatePrefab(_itemPath, transform.position + Vector3.up, Quaternion.identity).GetComponent<FmStageItem>();
-            var tmp = (TMP_Text)spawnedItem.Setting.ItemText;
-            tmp.text = Setting.DropItem;
+            spawnedItem.Setting.ItemText.text = Setting.DropItem;
             // Added to StageObj so the item is cleaned up together with the stage.
             FmStageGameLevel.Instance.StageObj.Add(spawnedItem.gameObject); // ★ Stage가 끝나면 파괴시키기
         }

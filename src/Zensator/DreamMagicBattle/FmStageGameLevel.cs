@@ -233,10 +233,9 @@ namespace Zensator.DreamMagicBattle
             _prefabs.Clear();
             foreach (var item in StageObj)
             {
-                var obj = item;
-                if (null != obj)
+                if (null != item)
                 {
-                    Destroy(obj);
+                    Destroy(item);
                 }
             }
             StageObj.Clear();

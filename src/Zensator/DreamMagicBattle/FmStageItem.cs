@@ -1,5 +1,4 @@
 using UnityEngine;
-using JStageItem = Zensator.DreamMagicBattle.FmStageItem;
 using TMPro;
 using MoreMountains.CorgiEngine;
 using System.Collections;

@@ -1,4 +1,3 @@
-using JStageObject = Zensator.DreamMagicBattle.FmStageObject;
 using Zensator.DreamMagicBattle;
 using UnityEngine;
 

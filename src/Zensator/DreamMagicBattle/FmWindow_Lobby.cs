@@ -41,17 +41,16 @@ namespace Zensator.DreamMagicBattle
         {
             base.Awake();
             Instance = this;
-            // Slots are indexed by ePopupType, so the assignments below must follow the enum order
-            // exactly (Login = 0 … Info = 7). Max gives the array length of 8.
+            // Slots are indexed by ePopupType, and Max gives the array length.
             _popups = new NPopupBase[(int)ePopupType.Max];
-            _popups[0] = LoginPopup;
-            _popups[1] = SignUpPopup;
-            _popups[2] = GradePopup;
-            _popups[3] = StagePopup;
-            _popups[4] = LevelPopup;
-            _popups[5] = CharacterSelectPopup;
-            _popups[6] = RankPopup;
-            _popups[7] = InfoPopup;
+            _popups[(int)ePopupType.Login] = LoginPopup;
+            _popups[(int)ePopupType.SignUp] = SignUpPopup;
+            _popups[(int)ePopupType.Grade] = GradePopup;
+            _popups[(int)ePopupType.Stage] = StagePopup;
+            _popups[(int)ePopupType.Level] = LevelPopup;
+            _popups[(int)ePopupType.CharacterSelect] = CharacterSelectPopup;
+            _popups[(int)ePopupType.Rank] = RankPopup;
+            _popups[(int)ePopupType.Info] = InfoPopup;
         }
       
         public override void OnEnable()
@@ -141,8 +140,7 @@ namespace Zensator.DreamMagicBattle
         }
         public void OnClickLogin_Close()
         {
-            // Index 0 is the Login slot.
-            _popups[0].Root.SetActive(false);
+            _popups[(int)ePopupType.Login].Root.SetActive(false);
         }
         // 학년 누르기
         public void OnClickGeust_GradeScrollDown()

@@ -123,7 +123,7 @@ namespace Zensator.DreamMagicBattle
             int visibleRowCount = Mathf.Clamp(ItemWindow.ListItemRoot.childCount, 1, ItemWindow._maxScrollHeightCount);
             var rt = ItemWindow.ScrollItemRoot.GetComponent<RectTransform>();
             rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, (67.5f * visibleRowCount) + offset);
-            rt.sizeDelta = new Vector2(this.ItemWindow.ScrollItemRoot.GetComponent<RectTransform>().rect.width, this.ItemWindow._defaultHeight * visibleRowCount);
+            rt.sizeDelta = new Vector2(rt.rect.width, ItemWindow._defaultHeight * visibleRowCount);
        
             // The pause and the tutorial wait until the fade finishes. GameState is set to Pause
             // straight away, so the timer logic stops before the fade ends.
