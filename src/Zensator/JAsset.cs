@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using UnityEngine.Assertions;
 using UnityEngine.Networking;
-using UObject = UnityEngine.Object;
 using UnityEngine;
 
 namespace Zensator

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UObject = UnityEngine.Object;
-using Object = UnityEngine.Object;
 
 namespace Zensator
 {

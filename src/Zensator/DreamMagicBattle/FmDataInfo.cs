@@ -10,7 +10,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 
 namespace Zensator.DreamMagicBattle

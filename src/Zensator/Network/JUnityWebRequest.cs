@@ -39,7 +39,7 @@ namespace Zensator.Network
                     // the query string above.
                     req = UnityWebRequest.Post(url, parameters.Length > 0 ? parameters[0] : ""); break;
                 default:
-                    return ""; /// Wrong Use
+                    return ""; // Wrong Use
             }
             using (req)
             {
