@@ -300,8 +300,9 @@ namespace Zensator.DreamMagicBattle
             {
                 return;
             }
+            bool isSuccess = FmStageGameLevel.Instance.CheckGameClear();
             // Only a cleared level is reported to the server.
-            if (!NetworkManager.isGuestLogin && FmStageGameLevel.Instance.CheckGameClear())
+            if (!NetworkManager.isGuestLogin && isSuccess)
             {
                 NetworkManager.StageClear(FmNetDataCenter.Grade, FmNetDataCenter.Stage, FmNetDataCenter.GameLevel);
             }
@@ -309,7 +310,6 @@ namespace Zensator.DreamMagicBattle
             Transform root = Popup_Result.Root.transform;
 
             // Top-SuccessOrFail 
-            bool isSuccess = FmStageGameLevel.Instance.CheckGameClear();
             root.Find("bg/Top/Success").gameObject.SetActive(isSuccess);
             root.Find("bg/Top/Fail").gameObject.SetActive(!isSuccess);
             // Mid-Score
